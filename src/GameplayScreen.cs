@@ -508,7 +508,8 @@ namespace SelvoTix.JungleBlocks
             }
             else
             {
-                soundInstance = sound.Play();
+                soundInstance = sound.CreateInstance();
+                soundInstance.Play();
             }
         }
 
@@ -524,7 +525,9 @@ namespace SelvoTix.JungleBlocks
             }
             else
             {
-                soundInstance = sound.Play(volume);
+                soundInstance = sound.CreateInstance();
+                soundInstance.Volume = volume;
+                soundInstance.Play();
             }
         }
 
