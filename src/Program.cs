@@ -9,6 +9,7 @@ namespace SelvoTix.JungleBlocks
         {
             using (JungleBlocksGame game = new JungleBlocksGame())
             {
+                game.Components.Add(new StandInGamePads(game));
                 game.Run();
             }
         }
