@@ -442,7 +442,7 @@ namespace SelvoTix.JungleBlocks
         {
             // make sure we hit player
             if (ball.Position.X + ball.Texture.Width / 2 > player.Position.X &&
-                ball.Position.X - ball.Texture.Width / 2 < player.Position.X + player.Texture.Width &&
+                ball.Position.X + ball.Texture.Width / 2 < player.Position.X + player.Texture.Width &&
                 ball.Position.Y + ball.Texture.Height > player.Position.Y &&
                 ball.Position.Y + ball.Texture.Height < player.Position.Y + player.Texture.Height / 2 &&
                 ball.Velocity.Y > 0)

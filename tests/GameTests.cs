@@ -74,6 +74,22 @@ namespace JungleBlocks.Tests
         });
 
         [Fact]
+        public void BallBouncesOffThePaddleOnlyWhileItsCentreIsOverIt() => Run(manager =>
+        {
+            GameplayScreen screen = Play(manager);
+            GameObject paddle = Get<GameObject>(screen, "playerOne");
+            GameObject ball = Get<GameObject>(screen, "ball");
+            Set(screen, "ballAttached", false);
+            foreach ((float x, bool bounces) in new[] { (paddle.Texture.Width - 9f, true), (paddle.Texture.Width + 4f, false) })
+            {
+                ball.Position = paddle.Position + new Vector2(x, -14);
+                ball.Velocity = new Vector2(0, 0.01f);
+                screen.Update(Frame, false, false);
+                Assert.Equal(bounces, ball.Velocity.Y < 0);
+            }
+        });
+
+        [Fact]
         public void OneLifeTilesScoreTenTimesTheStreak() => Run(manager =>
         {
             GameplayScreen screen = Play(manager);
