@@ -618,7 +618,7 @@ namespace SelvoTix.JungleBlocks
                 PlayerIndex player;
                 // Only the player holding the ball can launch it. In co-op, holding passes to the
                 // other player after each launch; in single player it stays with player one.
-                if (input.IsNewButtonPress(Buttons.A, playerOneBall ? (PlayerIndex?)playerOneIndex : playerTwoIndex, out player))
+                if (input.IsNewButtonPress(Buttons.A, playerOneBall ? playerOneIndex : playerTwoIndex, out player))
                 {
                     ballAttached = false;
                     ball.Velocity = (player == playerOneIndex ? playerOne.Velocity : playerTwo.Velocity) / 2;
