@@ -325,8 +325,7 @@ namespace SelvoTix.JungleBlocks
                     return;
                 }
                 
-                GameplayScreen newGame = new GameplayScreen(currentLevel + 1, isTwoPlayer, playerOneIndex, playerTwoIndex);
-                LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new GameScreen[] { newGame });
+                LoadingScreen.Load(ScreenManager, true, ControllingPlayer, new GameplayScreen(currentLevel + 1, isTwoPlayer, playerOneIndex, playerTwoIndex));
             }
         }
 
