@@ -249,13 +249,13 @@ namespace SelvoTix.JungleBlocks
 
                     // In co-op each paddle is kept in its own half. Player one spans 128 to 640
                     // and player two 640 to 1152, each measured by the right edge.
-                    playerOne.Position.X = MathHelper.Clamp(playerOne.Position.X, 128, 640 - playerOne.Texture.Width);
-                    playerTwo.Position.X = MathHelper.Clamp(playerTwo.Position.X, 640, 1152 - playerTwo.Texture.Width);
+                    playerOne.Position.X = MathHelper.Clamp(playerOne.Position.X, gameField.Left, gameField.Center.X - playerOne.Texture.Width);
+                    playerTwo.Position.X = MathHelper.Clamp(playerTwo.Position.X, gameField.Center.X, gameField.Right - playerTwo.Texture.Width);
                 }
                 else
                 {
                     UpdatePlayer(gameTime, playerOne);
-                    playerOne.Position.X = MathHelper.Clamp(playerOne.Position.X, 128, 1152 - playerOne.Texture.Width);
+                    playerOne.Position.X = MathHelper.Clamp(playerOne.Position.X, gameField.Left, gameField.Right - playerOne.Texture.Width);
                 }
 
                 // The ball moves before collisions are checked. Lost ball, level completion and
